@@ -81,6 +81,7 @@ public class CreativeMenuManager : MonoBehaviour
                 PopupManager.Instance.MakePopup("You can't have more than 20 npcs!", false);
                 return;
             }
+            CurrentLocalNpc++;
         }
         else
         {

@@ -39,11 +39,10 @@ public class PlayerPerspective : Photon.Pun.MonoBehaviourPun
 
     public void WhenRespawning()
     {
-        // On respawn, players not in the default third-person view return to first person, not to
-        // the front view.
+        // On respawn, players not in the default third-person view return to the view they had.
         if (CurrentPerspective != 2)
         {
-            SetPerspective(1);
+            SetPerspective(CurrentPerspective);
         }
     }
     public void ChangePerspectiveUsual()

@@ -1,0 +1,4 @@
+public interface IDamageable
+{
+    void Damage(int Amount, int DamageType, bool Networked);
+}

@@ -1,0 +1,4 @@
+public interface Iinteractable
+{
+    void Interact();
+}

@@ -1,0 +1,7 @@
+public enum VanityEnum
+{
+    Hat,
+    Face,
+    BackGear,
+    Beak
+}
