@@ -318,6 +318,7 @@ public static class PhotonHost
         PhotonNetwork.calls.RemoveAll(c => c.Frame < now);
         foreach (var c in due)
             foreach (MonoBehaviourPunCallbacks target in PhotonNetwork.targets.ToArray())
-                if (target != null && target.isActiveAndEnabled) c.Call(target);
+                if (target != null && target.isActiveAndEnabled)
+                    try { c.Call(target); } catch (System.Exception e) { Debug.LogException(e); }
     }
 }

@@ -640,6 +640,7 @@ namespace UnityEngine
         static void DestroyTree(GameObject go)
         {
             if (go.destroyed) return;
+            SleepTree(go); // as Unity: every OnDisable of the tree before any component goes
             foreach (Transform child in go.transform.children.ToArray()) DestroyTree(child.gameObject);
             foreach (Component c in go.components.ToArray()) DestroyComponent(c);
             go.destroyed = true;
