@@ -23,24 +23,8 @@ public class ServerListLoader : MonoBehaviourPunCallbacks
             Slot.transform.SetParent(ServerListParent);
             Slot.transform.localScale = Vector3.one;
 
-            Slot.GetComponent<ServerSlot>().Setup(
-                GetProperty(Room, MapLoader.MapKey, -1),
-                Room.PlayerCount,
-                Room.MaxPlayers,
-                Room.Name,
-                GetProperty<string>(Room, MapLoader.VersionKey, null),
-                GetProperty(Room, MapLoader.RankKey, 0),
-                GetProperty(Room, MapLoader.PvpKey, false));
+            Slot.GetComponent<ServerSlot>().Setup((int)Room.CustomProperties[MapLoader.MapKey], Room.PlayerCount, Room.MaxPlayers, Room.Name,
+                (string)Room.CustomProperties[MapLoader.VersionKey], (int)Room.CustomProperties[MapLoader.RankKey], (bool)Room.CustomProperties[MapLoader.PvpKey]);
         }
-    }
-
-    // A room made by another client may lack a property or hold another type
-    static T GetProperty<T>(RoomInfo Room, string Key, T Default)
-    {
-        if (Room.CustomProperties != null && Room.CustomProperties.ContainsKey(Key) && Room.CustomProperties[Key] is T Value)
-        {
-            return Value;
-        }
-        return Default;
     }
 }
