@@ -117,9 +117,7 @@ public class PhotonView : MonoBehaviour
             MethodInfo method = FindRpc(behaviour.GetType(), methodName);
             if (method == null) continue;
             ParameterInfo[] ps = method.GetParameters();
-            if (args.Length > ps.Length || ps.Skip(args.Length).Any(p => !p.HasDefaultValue)) { Debug.LogError("RPC " + methodName + ": wrong argument count"); continue; }
-            object[] call = new object[ps.Length];
-            for (int i = 0; i < ps.Length; i++) call[i] = i < args.Length ? args[i] : ps[i].DefaultValue;
+            object[] call = ps.Select((p, i) => i < args.Length ? args[i] : p.DefaultValue).ToArray();
             method.Invoke(behaviour, BindingFlags.DoNotWrapExceptions, null, call, null);
         }
     }
@@ -145,11 +143,8 @@ public static class PhotonNetwork
 
     static PhotonNetwork() => PhotonHost.Ensure();
 
-    public static string GameVersion;
     public static Player LocalPlayer { get; internal set; } = new Player(1);
-    public static string NickName { get => LocalPlayer.NickName; set => LocalPlayer.NickName = value; }
     public static bool IsConnected => connected;
-    public static bool InLobby => inLobby;
     public static bool InRoom => room != null;
     public static Room CurrentRoom => room;
     public static bool IsMasterClient => true;
@@ -283,7 +278,6 @@ public static class PhotonHost
         PhotonNetwork.connected = PhotonNetwork.inLobby = false;
         PhotonNetwork.room = null;
         PhotonNetwork.LocalPlayer = new Player(1);
-        PhotonNetwork.GameVersion = null;
         SentRpcs.Clear();
     }
 

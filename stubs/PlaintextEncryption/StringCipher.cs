@@ -24,7 +24,6 @@ namespace PlaintextEncryption
         public static string Decrypt(string cipherText, string passPhrase)
         {
             byte[] all = Convert.FromBase64String(cipherText);
-            if (all.Length < SaltSize + IvSize) throw new CryptographicException("The cipher text is too short.");
             using Aes aes = Aes.Create();
             aes.Key = DeriveKey(passPhrase, all[..SaltSize]);
             byte[] plain = aes.DecryptCbc(all[(SaltSize + IvSize)..], all[SaltSize..(SaltSize + IvSize)], PaddingMode.PKCS7);

@@ -29,20 +29,14 @@ namespace UnityEngine
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => name;
 
+        // GameObjects only: the game instantiates nothing else. Awake already sees the given position.
         public static T Instantiate<T>(T original) where T : Object
         {
-            GameObject go = original as GameObject ?? ((Component)(object)original).gameObject;
-            GameObject copy = EngineHost.InstantiateBeforeWake(go, go.transform.position, go.transform.rotation, null);
-            return original is GameObject ? (T)(object)copy : (T)(object)copy.components[go.components.IndexOf((Component)(object)original)];
+            Transform t = ((GameObject)(object)original).transform;
+            return Instantiate(original, t.position, t.rotation);
         }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T copy = Instantiate(original);
-            GameObject go = copy as GameObject ?? ((Component)(object)copy).gameObject;
-            go.transform.position = position;
-            go.transform.rotation = rotation;
-            return copy;
-        }
+            => (T)(object)EngineHost.InstantiateBeforeWake((GameObject)(object)original, position, rotation, null);
         public static void Destroy(Object obj)
         {
             if (obj != null) EngineHost.pendingDestroy.Add(obj);
@@ -391,8 +385,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => EngineHost.Log.Add(message?.ToString());
-        public static void LogWarning(object message) => Log("Warning: " + message);
-        public static void LogError(object message) => Log("Error: " + message);
         public static void LogException(System.Exception exception) => Log("Exception: " + exception);
         public static void DrawRay(Vector3 start, Vector3 direction, Color color) { }
     }

@@ -55,8 +55,6 @@ public class CharacterController : Collider
 public class Rigidbody : Component
 {
     public bool isKinematic;
-    public bool useGravity = true;
-    public Vector3 velocity;
 }
 
 public struct RaycastHit
