@@ -12,6 +12,8 @@ public class MapSlot : MonoBehaviour, IPointerClickHandler
     public void OnPointerClick(PointerEventData eventData)
     {
         GlobalSoundManager.Instance.ClickSound.Play();
+        // A map picked from the list is the plain map, not a saved world pressed before.
+        PlayerSaveFile.Instance.CurrentWorldToLoad = string.Empty;
         MapLoader.Instance.SetMap(MyMap.SceneCount);
     }
 

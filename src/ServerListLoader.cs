@@ -8,17 +8,24 @@ public class ServerListLoader : MonoBehaviourPunCallbacks
     [SerializeField] Transform ServerListParent;
     [SerializeField] GameObject ServerSlotPrefab;
 
+    // An update holds only the rooms that changed, so the list is kept by name between updates.
+    readonly Dictionary<string, RoomInfo> Rooms = new Dictionary<string, RoomInfo>();
+
     public override void OnRoomListUpdate(List<RoomInfo> roomList)
     {
+        foreach (RoomInfo Room in roomList)
+        {
+            if (Room.RemovedFromList) { Rooms.Remove(Room.Name); }
+            else { Rooms[Room.Name] = Room; }
+        }
+
         for (var counter = 0; counter < ServerListParent.childCount; counter++)
         {
             Destroy(ServerListParent.GetChild(counter).gameObject);
         }
 
-        foreach (RoomInfo Room in roomList)
+        foreach (RoomInfo Room in Rooms.Values)
         {
-            if (Room.RemovedFromList) { continue; }
-
             GameObject Slot = Instantiate(ServerSlotPrefab);
             Slot.transform.SetParent(ServerListParent);
             Slot.transform.localScale = Vector3.one;

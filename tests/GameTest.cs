@@ -1,7 +1,9 @@
 // Shared steps for the tests: a fresh engine and profile folder, frames, and the title and map as a user reaches them.
 using System;
 using System.IO;
+using System.Linq;
 using PlaintextEncryption;
+using Photon.Pun;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -35,6 +37,16 @@ public abstract class GameTest : IDisposable
     protected static string Text(object component, string field) => Field<TMP_Text>(component, field).text;
     protected static string PopupText => Text(Popup.Instance, "MessageText");
     protected static PlayerData Profile => PlayerSaveFile.Instance.PlayerData;
+
+    // Okay on each popup, the newest first; the title then stands connected, loading screen off, no popup left.
+    protected static void OkayAll()
+    {
+        Frames(2);
+        for (int i = 0; i < 10 && Find<Popup>() != null; i++) { UnityEngine.Object.FindObjectsOfType<Popup>().Last().Okay(); Frames(2); }
+        Assert.Null(Find<Popup>());
+        Assert.True(PhotonNetwork.IsConnected);
+        Assert.False(Field<GameObject>(LoadingScreenManager.Instance, "LoadingScreen").activeSelf);
+    }
 
     // A created profile as an earlier run left it.
     protected void SaveProfile(Action<PlayerData> edit = null)

@@ -54,9 +54,17 @@ public class MapTests : GameTest
     [Fact]
     public void ServerList()
     {
-        Online();
         Room("Fun", 10, "1.0", 0);
+        Room("Gone", 10, "1.0", 0);
+        Online();
+        TitleController.Instance.OpenServers();
+        Room("New", 10, "1.0", 0);
         Frames(2);
+        string[] Names() => Object.FindObjectsOfType<ServerSlot>().Select(s => Text(s, "ServerName")).OrderBy(n => n).ToArray();
+        Assert.Equal(new[] { "Fun", "Gone", "New" }, Names());
+        PhotonHost.RemoveRoom("Gone");
+        Frames(2);
+        Assert.Equal(new[] { "Fun", "New" }, Names());
         ServerSlot s = Slot("Fun");
         Assert.Equal(("3/10", "1.0"), (Text(s, "PlayerCount"), Text(s, "GameVersion")));
         Assert.Equal(MapLoader.Instance.MapIconsForServer[2], Field<UnityEngine.UI.Image>(s, "MapIcon").sprite);
@@ -77,6 +85,7 @@ public class MapTests : GameTest
     public void ServerListFails()
     {
         Online();
+        TitleController.Instance.OpenServers();
         Room("Rank", 10, "1.0", 1);
         Room("Big", 17, "1.0", 0);
         Room("Old", 10, "0.9", 0);
@@ -96,6 +105,7 @@ public class MapTests : GameTest
         Frames(3);
         Assert.Equal(0, Scene);
         Assert.True(Shown("Joining room failed: "));
+        OkayAll();
         PhotonHost.AddRoom("Tester", 1, 16, null);
         MapLoader.Instance.SetMap(2);
         MapLoader.Instance.QuickStart(true);

@@ -277,6 +277,12 @@ public class TitleTests : GameTest
         Slot<SaveSlot>(list, "SaveParent", 0).OnPress();
         Assert.True(Shown(TitleController.Instance, "MapMenu"));
         Assert.Equal("GunGun Town", Text(MapLoader.Instance, "MapNameText"));
+        Frames(1);
+        Slot<MapSlot>(MapLoader.Instance, "MapListParent", 0).OnPointerClick(null);
+        MapLoader.Instance.QuickStart(true);
+        Frames(3);
+        Assert.NotNull(PlayerHealth.Instance);
+        Assert.Null(Find<SaveableGameObject>());
     }
 
     // Job 10 fails: no StreamingAssets

@@ -203,6 +203,9 @@ public class WorldTests : GameTest
         for (int i = 0; i < 9 && PhotonNetwork.InRoom; i++) Frames(1);
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
         Assert.True(Field<GameObject>(LoadingScreenManager.Instance, "LoadingScreen").activeSelf);
+        Frames(1);
+        Assert.StartsWith("Disconnected: ", PopupText);
+        OkayAll();
     }
 
     // Job 25: network helpers

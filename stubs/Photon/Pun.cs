@@ -140,6 +140,7 @@ public static class PhotonNetwork
     internal static int nextViewId = 1;
     internal static bool connected, inLobby;
     internal static Room room;
+    internal static System.Action<MonoBehaviourPunCallbacks> pendingDisconnect;
 
     static PhotonNetwork() => PhotonHost.Ensure();
 
@@ -151,7 +152,7 @@ public static class PhotonNetwork
 
     public static bool ConnectUsingSettings()
     {
-        if (connected) return false;
+        if (connected || pendingDisconnect != null) return false; // PUN connects only from Disconnected
         connected = true;
         Queue(t => t.OnConnectedToMaster());
         return true;
@@ -162,7 +163,7 @@ public static class PhotonNetwork
         if (!connected || room != null) return false;
         inLobby = true;
         Queue(t => t.OnJoinedLobby());
-        ListRooms();
+        ListRooms(rooms.Where(r => r.IsVisible).Select(r => r.ListEntry()).ToArray());
         return true;
     }
 
@@ -207,7 +208,7 @@ public static class PhotonNetwork
         room = null;
         inLobby = false;
         connected = false;
-        Queue(t => t.OnDisconnected(DisconnectCause.DisconnectByClientLogic));
+        Queue(pendingDisconnect = t => t.OnDisconnected(DisconnectCause.DisconnectByClientLogic));
     }
 
     public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group = 0, object[] data = null)
@@ -243,10 +244,11 @@ public static class PhotonNetwork
 
     internal static void Queue(System.Action<MonoBehaviourPunCallbacks> call) => calls.Add((EngineHost.CallFrame, call));
 
-    internal static void ListRooms(params RoomInfo[] removed)
+    // The whole list when the lobby is joined, then only the rooms that changed, as PUN 2.
+    internal static void ListRooms(params RoomInfo[] changed)
     {
         if (!inLobby) return;
-        List<RoomInfo> list = rooms.Where(r => r.IsVisible).Select(r => r.ListEntry()).Concat(removed).ToList();
+        List<RoomInfo> list = changed.ToList();
         Queue(t => t.OnRoomListUpdate(list));
     }
 }
@@ -277,6 +279,7 @@ public static class PhotonHost
         PhotonNetwork.nextViewId = 1;
         PhotonNetwork.connected = PhotonNetwork.inLobby = false;
         PhotonNetwork.room = null;
+        PhotonNetwork.pendingDisconnect = null;
         PhotonNetwork.LocalPlayer = new Player(1);
         SentRpcs.Clear();
     }
@@ -288,7 +291,7 @@ public static class PhotonHost
         if (props != null) foreach (var p in props) added.CustomProperties[p.Key] = p.Value;
         added.LobbyProps = added.CustomProperties.Keys.ToArray();
         PhotonNetwork.rooms.Add(added);
-        PhotonNetwork.ListRooms();
+        PhotonNetwork.ListRooms(added.ListEntry());
         return added;
     }
 
@@ -311,8 +314,11 @@ public static class PhotonHost
         var due = PhotonNetwork.calls.Where(c => c.Frame < now).ToList();
         PhotonNetwork.calls.RemoveAll(c => c.Frame < now);
         foreach (var c in due)
+        {
+            if (c.Call == PhotonNetwork.pendingDisconnect) PhotonNetwork.pendingDisconnect = null;
             foreach (MonoBehaviourPunCallbacks target in PhotonNetwork.targets.ToArray())
                 if (target != null && target.isActiveAndEnabled)
                     try { c.Call(target); } catch (System.Exception e) { Debug.LogException(e); }
+        }
     }
 }
