@@ -76,6 +76,11 @@ public abstract class GameTest : IDisposable
     protected GameObject Host(Action<PlayerData> edit = null)
     {
         Online(edit);
+        return HostFromTitle();
+    }
+
+    protected static GameObject HostFromTitle()
+    {
         TitleController.Instance.OpenMapMenu();
         MapLoader.Instance.SetMap(2);
         MapLoader.Instance.QuickStart(true);

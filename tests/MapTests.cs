@@ -118,11 +118,11 @@ public class MapTests : GameTest
     [Fact]
     public void MoveAndLook()
     {
-        GameObject p = Host(), o = Other(new Vector3(5, 1, 5));
+        GameObject p = Host(d => d.Sensitivity = 4.5f), o = Other(new Vector3(5, 1, 5));
         Vector3 a = p.transform.position;
         Seconds(1);
-        EngineHost.SetAxis("Mouse X", 1);
-        EngineHost.SetAxis("Mouse Y", 1);
+        EngineHost.SetAxis("Mouse X", 2);
+        EngineHost.SetAxis("Mouse Y", 2);
         Frames(60);
         Near(new Vector3(0, 90, 0), p.transform.eulerAngles);
         Near(new Vector3(30, 0, 0), Field<Transform>(p.GetComponent<PlayerLook>(), "BodyMovement").localEulerAngles);

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using PlaintextEncryption;
 using Photon.Pun;
 using TMPro;
 using UnityEngine;
@@ -32,6 +33,9 @@ public class TitleTests : GameTest
             Popup.Instance.Okay(); Frames(1);
             Assert.False(Profile.Created);
         }
+        name.text = new string('b', 21);
+        sign.SignUp();
+        Assert.Equal(name.text, Profile.Username);
         name.text = "Bo";
         sign.SignUp();
         Assert.True(Profile.Created);
@@ -48,6 +52,7 @@ public class TitleTests : GameTest
     {
         SaveProfile();
         EngineHost.LoadScene(0); Frames(1);
+        EngineHost.ClearQuitRequest();
         var loading = LoadingScreenManager.Instance;
         Assert.True(Shown(loading, "LoadingScreen"));
         Frames(1);
@@ -62,8 +67,9 @@ public class TitleTests : GameTest
         Assert.True(PhotonNetwork.IsConnected);
         Assert.Equal("Server join successful", PopupText);
         PhotonNetwork.Disconnect(); Frames(2);
+        Assert.False(EngineHost.QuitRequested);
         Popup.Instance.Cancel();
-        Assert.Contains("Quit", EngineHost.Log);
+        Assert.True(EngineHost.QuitRequested);
     }
 
     // Job 2 fails: banned ID
@@ -72,6 +78,7 @@ public class TitleTests : GameTest
     {
         SaveProfile(d => d.UserID = -999);
         EngineHost.LoadScene(0); Frames(1);
+        EngineHost.ClearQuitRequest();
         Assert.StartsWith("It seems your ID was banned", PopupText);
         Popup.Instance.Okay(); Frames(1);
         Assert.StartsWith("You can find a link", PopupText);
@@ -211,11 +218,14 @@ public class TitleTests : GameTest
         Assert.Equal(Color.yellow, Field<Image>(r, "BarImage").color);
         var bar = Field<Slider>(r, "ExperienceBar");
         Assert.Equal((30f, 100f), (bar.value, bar.maxValue));
+        HostFromTitle();
         PlayerSaveFile.Instance.AddRankXP(69);
         Assert.Equal((2, 99), (Profile.Rank, Profile.CurrentXP));
         PlayerSaveFile.Instance.AddRankXP(1);
         Assert.Equal((3, 0), (Profile.Rank, Profile.CurrentXP));
         Assert.True(Profile.MaxXP > 100);
+        var line = Field<Transform>(ChatSystem.Instance, "ChatParent").GetChild(0).GetComponent<ChatMessage>();
+        Assert.Equal("Your rank has increased! Rank: 3", Text(line, "Message"));
         for (int i = 0; i < 3; i++) PlayerSaveFile.Instance.AddRankXP(100000);
         Assert.Equal(5, Profile.Rank);
         Assert.Equal(Profile.MaxXP, Profile.CurrentXP);
@@ -311,7 +321,9 @@ public class TitleTests : GameTest
         Profile.OwnedWeapons.Add(new OwnedGun { GunID = 2 });
         Profile.Sensitivity = 4;
         EngineHost.Pause(true);
-        Assert.DoesNotContain("Sensitivity", File.ReadAllText(SaveDir + "/Save.txt"));
+        string saved = File.ReadAllText(SaveDir + "/Save.txt");
+        Assert.DoesNotContain("Sensitivity", saved);
+        Assert.Equal(4f, JsonUtility.FromJson<PlayerData>(StringCipher.Decrypt(saved, "YOUR_SAVE_KEY_HERE")).Sensitivity);
         Profile.Money = 321;
         EngineHost.Run(0, 1);
         GameHost.Setup();

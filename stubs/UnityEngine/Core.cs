@@ -513,6 +513,9 @@ namespace UnityEngine
             if (QuitRequested) foreach (MonoBehaviour mb in Running()) Call(mb, "OnApplicationQuit");
         }
 
+        // Lets play go on behind a quit request that was already made, so that a later one can be seen.
+        public static void ClearQuitRequest() => QuitRequested = false;
+
         public static void Pause(bool pause)
         {
             foreach (MonoBehaviour mb in Running()) Call(mb, "OnApplicationPause", pause);
