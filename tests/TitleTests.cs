@@ -100,10 +100,16 @@ public class TitleTests : GameTest
         Assert.True(t.Click.isPlaying);
         string[] panels = { "TitleMenu", "MapMenu", "ShopMenu", "GunSetup", "VanitySetup", "SavedWorlds", "Options", "RecentChatLog", "ServerMenu" };
         Action[] opens = { t.OpenTitleMenu, t.OpenMapMenu, t.OpenShop, t.OpenGunSetup, t.OpenVanitySetup, t.OpenSaves, t.OpenSettings, t.OpenRecentChatLog, t.OpenServers };
+        Type[] slots = { null, typeof(MapSlot), typeof(GunShopSlot), typeof(GunSetupSlot), typeof(VanitySetupSlot), typeof(SaveSlot), null, null, null };
         for (int i = 0; i < panels.Length; i++)
         {
             opens[i]();
-            for (int j = 0; j < panels.Length; j++) Assert.Equal(i == j, Shown(t, panels[j]));
+            var seen = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Select(b => b.GetType()).ToList();
+            for (int j = 0; j < panels.Length; j++)
+            {
+                Assert.Equal(i == j, Shown(t, panels[j]));
+                if (slots[j] != null) Assert.Equal(i == j, seen.Contains(slots[j]));
+            }
         }
         Assert.Equal("GunGun Town", Text(Slot<MapSlot>(MapLoader.Instance, "MapListParent", 0), "MapName"));
         Assert.Equal("Pistol", Text(Slot<GunSetupSlot>(GunSetupManager.Instance, "OwnedParent", 0), "Text"));
@@ -117,7 +123,7 @@ public class TitleTests : GameTest
     {
         Online(d => d.Rank = 1);
         var shop = ShopLoader.Instance;
-        Assert.Equal((3, 4), (Field<Transform>(shop, "GunListParent").childCount, Field<Transform>(shop, "VanityListParent").childCount));
+        Assert.Equal((3, 5), (Field<Transform>(shop, "GunListParent").childCount, Field<Transform>(shop, "VanityListParent").childCount));
         var pistol = Slot<GunShopSlot>(shop, "GunListParent", 0);
         Assert.Equal("Pistol", Text(pistol, "NameText"));
         Assert.Same(GunsData.Instance.GunSprites[0], Field<Image>(pistol, "MainImage").sprite);
@@ -182,12 +188,13 @@ public class TitleTests : GameTest
     [Fact]
     public void CosmeticLoadout()
     {
-        Online(d => { d.Hat = new VanityPart { ID = 0 }; d.OwnedVanity.Add(new VanityPart { ID = 0 }); d.OwnedVanity.Add(new VanityPart { ID = 1 }); });
-        var old = Profile.Hat;
+        Online(d => d.OwnedVanity.Add(new VanityPart { ID = 1 }));
+        foreach (int hat in new[] { 0, 4 }) { Slot<VanityShopSlot>(ShopLoader.Instance, "VanityListParent", hat).OnPointerClick(null); ShopLoader.Instance.BuyGun(); }
         TitleController.Instance.OpenVanitySetup();
         var m = VanitySetupManager.Instance;
+        Slot<VanitySetupSlot>(m, "EquippedParent", 1).OnPointerClick(null); Frames(1);
         Assert.Equal("MAX HP: 120 || SPEED: 6", Text(m, "Stats"));
-        var goggles = Slot<VanitySetupSlot>(m, "EquippedParent", 1);
+        var goggles = Slot<VanitySetupSlot>(m, "EquippedParent", 0);
         goggles.OnPointerEnter(null);
         Assert.Equal("Goggles, Health:5, SPEED:-1, Description: Hard to see through.", Box);
         goggles.OnPointerExit(null);
@@ -197,8 +204,8 @@ public class TitleTests : GameTest
         Assert.Same(VanityData.Instance.VanitySprites[1], Field<Image>(m, "FaceMaskImage").sprite);
         Assert.Equal("MAX HP: 125 || SPEED: 5", Text(m, "Stats"));
         Slot<VanitySetupSlot>(m, "EquippedParent", 0).OnPointerClick(null); Frames(1);
-        Assert.Contains(old, Profile.OwnedVanity);
-        Assert.NotSame(old, Profile.Hat);
+        Assert.Equal((4, 0), (Profile.Hat.ID, Profile.OwnedVanity.Single().ID));
+        Assert.Equal("MAX HP: 115 || SPEED: 6", Text(m, "Stats"));
         m.Unequip(0); Frames(1);
         Assert.Null(Profile.Hat);
         Assert.False(Field<Image>(m, "HatImage").gameObject.activeSelf);

@@ -197,7 +197,7 @@ public class WorldTests : GameTest
         Key(KeyCode.Tab);
         PauseMenu.Instance.Quit();
         Assert.Contains(PhotonHost.SentRpcs, r => r.Method == "GlobalChatMessage" && (string)r.Args[0] == "Tester left");
-        Assert.False(Field<GameObject>(MainUiController.Instance, "MainUI").activeSelf);
+        Assert.False(Field<TMPro.TMP_Text>(VisualStatsUpdates.Instance, "HealthText").gameObject.activeInHierarchy);
         Seconds(1.9f);
         Assert.True(PhotonNetwork.InRoom);
         for (int i = 0; i < 9 && PhotonNetwork.InRoom; i++) Frames(1);
@@ -268,6 +268,7 @@ public class WorldTests : GameTest
         button.GetComponent<ButtonDoClickGlobal>().OnPointerClick(null);
         Assert.True(GlobalSoundManager.Instance.ClickSound.isPlaying);
         Assert.Equal(5, Turn(Find<TitleCamSpin>().transform), 2);
+        TitleController.Instance.OpenShop();
         Assert.Equal(30, Turn(Field<Transform>(Find<ShopLoader>(), "ObjectVisualContainer")), 2);
     }
 
