@@ -37,6 +37,7 @@ public abstract class GameTest : IDisposable
     protected static string Text(object component, string field) => Field<TMP_Text>(component, field).text;
     protected static string PopupText => Text(Popup.Instance, "MessageText");
     protected static PlayerData Profile => PlayerSaveFile.Instance.PlayerData;
+    protected static bool Loading => Field<GameObject>(LoadingScreenManager.Instance, "LoadingScreen").activeSelf;
 
     // Okay on each popup, the newest first; the title then stands connected, loading screen off, no popup left.
     protected static void OkayAll()
@@ -45,7 +46,7 @@ public abstract class GameTest : IDisposable
         for (int i = 0; i < 10 && Find<Popup>() != null; i++) { UnityEngine.Object.FindObjectsOfType<Popup>().Last().Okay(); Frames(2); }
         Assert.Null(Find<Popup>());
         Assert.True(PhotonNetwork.IsConnected);
-        Assert.False(Field<GameObject>(LoadingScreenManager.Instance, "LoadingScreen").activeSelf);
+        Assert.False(Loading);
     }
 
     // A created profile as an earlier run left it.

@@ -10,7 +10,6 @@ using Xunit;
 public class MapTests : GameTest
 {
     static int Scene => SceneManager.GetActiveScene().buildIndex;
-    static bool Loading => Field<GameObject>(LoadingScreenManager.Instance, "LoadingScreen").activeSelf;
     static PhotonHost.SentRpc[] Sent(string method) => PhotonHost.SentRpcs.Where(r => r.Method == method).ToArray();
     static void Key(KeyCode k) { EngineHost.Press(k); Frames(1); }
     static void Near(Vector3 e, Vector3 a) => Assert.True((e - a).magnitude < 0.05f, e + " != " + a);

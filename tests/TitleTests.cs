@@ -53,12 +53,11 @@ public class TitleTests : GameTest
         SaveProfile();
         EngineHost.LoadScene(0); Frames(1);
         EngineHost.ClearQuitRequest();
-        var loading = LoadingScreenManager.Instance;
-        Assert.True(Shown(loading, "LoadingScreen"));
+        Assert.True(Loading);
         Frames(1);
         Assert.Equal("Server join successful", PopupText);
         Popup.Instance.Okay(); Frames(1);
-        Assert.False(Shown(loading, "LoadingScreen"));
+        Assert.False(Loading);
         Assert.True(Shown(TitleController.Instance, "TitleMenu"));
         PhotonNetwork.Disconnect(); Frames(2);
         Assert.Equal("Disconnected: DisconnectByClientLogic", PopupText);

@@ -202,7 +202,7 @@ public class WorldTests : GameTest
         Assert.True(PhotonNetwork.InRoom);
         for (int i = 0; i < 9 && PhotonNetwork.InRoom; i++) Frames(1);
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
-        Assert.True(Field<GameObject>(LoadingScreenManager.Instance, "LoadingScreen").activeSelf);
+        Assert.True(Loading);
         Frames(1);
         Assert.StartsWith("Disconnected: ", PopupText);
         OkayAll();
