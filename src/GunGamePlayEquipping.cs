@@ -43,7 +43,7 @@ public class GunGameplayEquipping : MonoBehaviourPunCallbacks
             return;
         }
 
-        if(EquippedWeapon == PlayerSaveFile.Instance.PlayerData.EquippedWeapons.Count || PlayerSaveFile.Instance.PlayerData.EquippedWeapons.Count <= 0)
+        if(EquippedWeapon >= PlayerSaveFile.Instance.PlayerData.EquippedWeapons.Count || PlayerSaveFile.Instance.PlayerData.EquippedWeapons.Count <= 0)
         {
             EquippedWeapon = 0;
             UpdateBasics();

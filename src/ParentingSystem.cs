@@ -18,7 +18,7 @@ public class ParentingSystem : MonoBehaviourPun
     [PunRPC]
     void ServerSetParent(int Object, int Parent)
     {
-        if(PhotonView.Find(Object) == null)
+        if(PhotonView.Find(Object) == null || PhotonView.Find(Parent) == null)
         {
             return;
         }

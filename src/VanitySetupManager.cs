@@ -54,22 +54,22 @@ public class VanitySetupManager : MonoBehaviour
     {
         int Speed = 6;
         int Health = 100;
-        if (PlayerSaveFile.Instance.PlayerData.Hat != null)
+        if (PlayerSaveFile.Instance.PlayerData.Hat != null && PlayerSaveFile.Instance.PlayerData.Hat.ID >= 0)
         {
             Speed += VanityData.Instance.VanityIds[PlayerSaveFile.Instance.PlayerData.Hat.ID].VanitySpeed;
             Health += VanityData.Instance.VanityIds[PlayerSaveFile.Instance.PlayerData.Hat.ID].VanityHealth;
         }
-        if (PlayerSaveFile.Instance.PlayerData.FaceMask != null)
+        if (PlayerSaveFile.Instance.PlayerData.FaceMask != null && PlayerSaveFile.Instance.PlayerData.FaceMask.ID >= 0)
         {
             Speed += VanityData.Instance.VanityIds[PlayerSaveFile.Instance.PlayerData.FaceMask.ID].VanitySpeed;
             Health += VanityData.Instance.VanityIds[PlayerSaveFile.Instance.PlayerData.FaceMask.ID].VanityHealth;
         }
-        if (PlayerSaveFile.Instance.PlayerData.BackGear != null)
+        if (PlayerSaveFile.Instance.PlayerData.BackGear != null && PlayerSaveFile.Instance.PlayerData.BackGear.ID >= 0)
         {
             Speed += VanityData.Instance.VanityIds[PlayerSaveFile.Instance.PlayerData.BackGear.ID].VanitySpeed;
             Health += VanityData.Instance.VanityIds[PlayerSaveFile.Instance.PlayerData.BackGear.ID].VanityHealth;
         }
-        if (PlayerSaveFile.Instance.PlayerData.Beak != null)
+        if (PlayerSaveFile.Instance.PlayerData.Beak != null && PlayerSaveFile.Instance.PlayerData.Beak.ID >= 0)
         {
             Speed += VanityData.Instance.VanityIds[PlayerSaveFile.Instance.PlayerData.Beak.ID].VanitySpeed;
             Health += VanityData.Instance.VanityIds[PlayerSaveFile.Instance.PlayerData.Beak.ID].VanityHealth;
@@ -79,17 +79,13 @@ public class VanitySetupManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Slots are processed in order hat, mask, back gear, beak. A negative ID returns early,
-    /// leaving that slot and every slot after it untouched; VanityPart's default ID is -99.
+    /// Slots are processed in order hat, mask, back gear, beak. A negative ID (VanityPart's default
+    /// is -99) hides that slot's icon, as an empty slot does.
     /// </summary>
     void UpdateIcons()
     {
-        if(PlayerSaveFile.Instance.PlayerData.Hat != null)
+        if(PlayerSaveFile.Instance.PlayerData.Hat != null && PlayerSaveFile.Instance.PlayerData.Hat.ID >= 0)
         {
-            if(PlayerSaveFile.Instance.PlayerData.Hat.ID < 0)
-            {
-                return;
-            }
             HatImage.gameObject.SetActive(true);
             HatImage.sprite = VanityData.Instance.VanitySprites[PlayerSaveFile.Instance.PlayerData.Hat.ID];
         }
@@ -97,12 +93,8 @@ public class VanitySetupManager : MonoBehaviour
         {
             HatImage.gameObject.SetActive(false);
         }
-        if (PlayerSaveFile.Instance.PlayerData.FaceMask != null)
+        if (PlayerSaveFile.Instance.PlayerData.FaceMask != null && PlayerSaveFile.Instance.PlayerData.FaceMask.ID >= 0)
         {
-            if (PlayerSaveFile.Instance.PlayerData.FaceMask.ID < 0)
-            {
-                return;
-            }
             FaceMaskImage.gameObject.SetActive(true);
             FaceMaskImage.sprite = VanityData.Instance.VanitySprites[PlayerSaveFile.Instance.PlayerData.FaceMask.ID];
         }
@@ -110,12 +102,8 @@ public class VanitySetupManager : MonoBehaviour
         {
             FaceMaskImage.gameObject.SetActive(false);
         }
-        if (PlayerSaveFile.Instance.PlayerData.BackGear != null)
+        if (PlayerSaveFile.Instance.PlayerData.BackGear != null && PlayerSaveFile.Instance.PlayerData.BackGear.ID >= 0)
         {
-            if(PlayerSaveFile.Instance.PlayerData.BackGear.ID < 0)
-            {
-                return;
-            }
             BackGearImage.gameObject.SetActive(true);
             BackGearImage.sprite = VanityData.Instance.VanitySprites[PlayerSaveFile.Instance.PlayerData.BackGear.ID];
         }
@@ -123,12 +111,8 @@ public class VanitySetupManager : MonoBehaviour
         {
             BackGearImage.gameObject.SetActive(false);
         }
-        if (PlayerSaveFile.Instance.PlayerData.Beak != null)
+        if (PlayerSaveFile.Instance.PlayerData.Beak != null && PlayerSaveFile.Instance.PlayerData.Beak.ID >= 0)
         {
-            if (PlayerSaveFile.Instance.PlayerData.Beak.ID < 0)
-            {
-                return;
-            }
             BeakImage.gameObject.SetActive(true);
             BeakImage.sprite = VanityData.Instance.VanitySprites[PlayerSaveFile.Instance.PlayerData.Beak.ID];
         }

@@ -242,6 +242,11 @@ public class WorldTests : GameTest
         Assert.False(Field<TMPro.TMP_Text>(Object.FindObjectsOfType<PlayerUsernameDisplay>()[0], "NameText").gameObject.activeSelf);
         ParentingSystem.Instance.SetObjectParent(radio.gameObject, near);
         Assert.Equal((near.transform, Vector3.zero), (radio.transform.parent, radio.transform.localPosition));
+        int gone = away.GetPhotonView().ViewID;
+        Object.Destroy(away);
+        Frames(1);
+        ParentingSystem.Instance.photonView.RPC("ServerSetParent", RpcTarget.All, radio.gameObject.GetPhotonView().ViewID, gone);
+        Assert.Equal(near.transform, radio.transform.parent);
     }
 
     // Job 26: UI effects
